@@ -636,6 +636,25 @@ namespace YHData
             DestPos = Convert.ToInt32(((GetEncPos() / GearRatio) * 1000));
         }
 
+        public override void AlarmReset()
+        {
+            APS168_W64.APS168.APS_reset_field_bus_alarm(AxisID);
+        }
+
+        /// <summary>
+        /// Gears this axis to the master, axis parameter 96, so that it follows the master's moves.
+        /// </summary>
+        public override void Couple(MotorBaseInterface master)
+        {
+            APS168_W64.APS168.APS_set_axis_param(AxisID, 96, master.GetAxisID());
+            APS168_W64.APS168.APS_start_gear(AxisID, 1);
+        }
+
+        public override void Decouple()
+        {
+            APS168_W64.APS168.APS_start_gear(AxisID, 0);
+        }
+
         public override void TriggerManual()
         {
             // The trigger channel is the axis index within its module, 0 to 3.

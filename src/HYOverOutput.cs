@@ -132,7 +132,7 @@ namespace YHData
 		/// <summary>
 		/// Outputs on
 		/// </summary>
-		public void On()
+		public override void On()
 		{
 			if (Simulation)
 				bNewState = true;
@@ -149,7 +149,7 @@ namespace YHData
 		/// <summary>
 		/// Outputs off
 		/// </summary>
-		public void Off()
+		public override void Off()
 		{
 			if (Simulation)
 				bNewState = false;
