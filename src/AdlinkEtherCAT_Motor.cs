@@ -394,7 +394,7 @@ namespace YHData
 
         /// <summary>
         /// Runs a two-axis interpolated move at this axis's speed. Both axes must be idle before it
-        /// starts. The slave target is scaled by this axis's GearRatio, not the slave's.
+        /// starts. The slave target is scaled by the slave's own GearRatio.
         /// </summary>
         public override bool LinearMove(MotorBaseInterface Slave, double TargetPos, double SlaveTargetPos)
         {
@@ -407,7 +407,7 @@ namespace YHData
                     speed = GetRealSpd(speed);
 
                     double Res = (TargetPos / GearRatio) * 1000;
-                    double Res2 = (SlaveTargetPos / GearRatio) * 1000;
+                    double Res2 = (SlaveTargetPos / Slave.GearRatio) * 1000;
 
 
                     int[] Axis = new int[] { AxisID, Slave.GetAxisID() };
@@ -630,9 +630,8 @@ namespace YHData
                 HomeReset();
             }
             APS168_W64.APS168.APS_emg_stop(AxisID);
-            // The value passed to SetPos is already in thousandths, and SetPos multiplies by 1000
-            // again.
-            SetPos(Convert.ToInt32((GetEncPos() / GearRatio) * 1000));
+            // SetPos takes logical units, as GetEncPos returns them.
+            SetPos(GetEncPos());
             DestPos = Convert.ToInt32(((GetEncPos() / GearRatio) * 1000));
         }
 

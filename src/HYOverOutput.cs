@@ -239,6 +239,7 @@ namespace YHData
 			this.Name = "Output";
 			this.Size = new System.Drawing.Size(180, 30);
 			this.ParentChanged += new System.EventHandler(this.Output_ParentChanged);
+			this.Click += new System.EventHandler(this.picSW_Click);
 			this.ResumeLayout(false);
 		}
 	}

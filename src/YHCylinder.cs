@@ -273,7 +273,8 @@ namespace YHData
         {
             // 모든 sensor와 OB List 작성
             CyOn_OB = new YHOutput[] { CyOn_OB1, CyOn_OB2 };
-            // Same output order, sensor rules and alarm condition as the overload above.
+            // Same output order, sensor rules and alarm condition as the overload above, but each
+            // sensor must have held its state for millisecond.
             CyOff_OB = new YHOutput[] { CyOff_OB1, CyOff_OB2 };
             CyOn_IB = new YHInput[] { CyOn_IB1, CyOn_IB2, CyOn_IB3, CyOn_IB4 };
             CyOff_IB = new YHInput[] { CyOff_IB1, CyOff_IB2, CyOff_IB3, CyOff_IB4 };
@@ -305,14 +306,14 @@ namespace YHData
             {
                 if (CyOn_IB[i] == null) continue;
 
-                res = (bOn == false) ? res & CyOn_IB[i].Off() : res & CyOn_IB[i].On();
+                res = (bOn == false) ? res & CyOn_IB[i].Off(millisecond) : res & CyOn_IB[i].On(millisecond);
             }
 
             for (int i = 0; i < CyOff_IB.Length; i++)
             {
                 if (CyOff_IB[i] == null) continue;
 
-                res = (bOn == false) ? res & CyOff_IB[i].On() : res & CyOff_IB[i].Off();
+                res = (bOn == false) ? res & CyOff_IB[i].On(millisecond) : res & CyOff_IB[i].Off(millisecond);
             }
 
             if (res == false && AlarmTimer != null && AlarmTimer.On(CyTimeoutTime)) JabilSDK.SDKKernal.ShowAlarm(AlarmCode);

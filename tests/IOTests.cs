@@ -1,5 +1,5 @@
 using Xunit;
-using YHData;
+using static YHData.Tests.Card;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -21,6 +21,26 @@ namespace YHData.Tests
 
             Assert.True(output.GetState());
             Assert.True(input.On());
+        }
+
+        [Fact]
+        public void OverControlsReadAndSwitchTheBitAndTheOutputTogglesOnClick()
+        {
+            var output = new HYOverOutput { Port = "00203" };
+            var input = new HYOverInput { Port = "00203" };
+            output.Initial();
+            input.Initial();
+
+            output.On();
+            input.Refresh();
+            Assert.True(input.On());
+
+            output.Refresh();
+            Click(output);
+            Assert.Equal(0, Bit(2, 3));
+            input.Refresh();
+            Assert.True(input.Off());
+            Assert.False(input.GetState());
         }
     }
 }
