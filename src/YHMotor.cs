@@ -1,5 +1,6 @@
 using JabilSDK;
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
 
@@ -19,6 +20,24 @@ namespace YHData
 		private bool bInitialSuccess = false;
 		private bool bCheckBrakeOn = true;
 		private System.ComponentModel.IContainer components = null;
+		[
+		Browsable(true),
+		Category("#JabilSDK"),
+		Description("First position of the automatic trigger, in mm")
+		]
+		public double TriggerStartPos { get; set; }
+		[
+		Browsable(true),
+		Category("#JabilSDK"),
+		Description("Last position of the automatic trigger, in mm")
+		]
+		public double TriggerEndPos { get; set; }
+		[
+		Browsable(true),
+		Category("#JabilSDK"),
+		Description("Distance between automatic triggers, in mm")
+		]
+		public double TriggerDis { get; set; }
 
 		#endregion
 
@@ -93,6 +112,9 @@ namespace YHData
 			dMotor.HomeDelay = HomeDelay;
 			dMotor.SpeedRatio = SpeedRatio;
 			dMotor.UseHomeSensor = UseHomeSensor;
+			dMotor.TriggerStartPos = TriggerStartPos;
+			dMotor.TriggerEndPos = TriggerEndPos;
+			dMotor.TriggerDis = TriggerDis;
 
 			try
 			{
