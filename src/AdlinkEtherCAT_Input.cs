@@ -17,6 +17,7 @@ namespace YHData
 
         public override bool Initial(string Port, string ip, string fieldName)
         {
+            AdlinkEtherCAT_Bus.Open();
             try
             {
                 if (!SDKPara.bConnectNETIO)
@@ -81,8 +82,13 @@ namespace YHData
 
         public override void Dispose()
         {
-            APS168_W32.APS168.APS_stop_field_bus(CardID, BusNo);
-            APS168_W32.APS168.APS_close();
+            // The bus and the card are shared by every input, output and motor object, so only
+            // the last one to go stops and closes them.
+            if (AdlinkEtherCAT_Bus.Close())
+            {
+                APS168_W32.APS168.APS_stop_field_bus(CardID, BusNo);
+                APS168_W32.APS168.APS_close();
+            }
         }
 
 

@@ -20,11 +20,12 @@ namespace YHData
         /// </summary>
         public override bool Initial(string Port)
         {
+            AdlinkEtherCAT_Bus.Open();
             try
             {
-                // The bus is brought up only once per process, and the shared SDKPara flags record
-                // that. A failed start is never retried, because bConnectNETMotion is set even
-                // when the start fails.
+                // The bus is brought up only once while any object uses it, and the shared SDKPara
+                // flags record that. A failed start is not retried until the last user is disposed,
+                // because bConnectNETMotion is set even when the start fails.
                 if (!SDKPara.bConnectNETMotion)
                 {
                     // The bus is stopped first so that the start below begins from a known state.
@@ -124,8 +125,13 @@ namespace YHData
 
         public override void Dispose()
         {
-            APS168_W64.APS168.APS_stop_field_bus(CardID, BusNo);
-            APS168_W64.APS168.APS_close();
+            // The bus and the card are shared by every input, output and motor object, so only
+            // the last one to go stops and closes them.
+            if (AdlinkEtherCAT_Bus.Close())
+            {
+                APS168_W64.APS168.APS_stop_field_bus(CardID, BusNo);
+                APS168_W64.APS168.APS_close();
+            }
 
         }
 

@@ -22,6 +22,7 @@ namespace YHData
         /// </summary>
         public override bool Initial(string Port, string ip, string fieldName)
         {
+            AdlinkEtherCAT_Bus.Open();
             try
             {
                 if (!SDKPara.bConnectNETIO)
@@ -96,8 +97,13 @@ namespace YHData
 
         public override void Dispose()
         {
-            APS168_W32.APS168.APS_stop_field_bus(CardID, BusNo);
-            APS168_W32.APS168.APS_close();
+            // The bus and the card are shared by every input, output and motor object, so only
+            // the last one to go stops and closes them.
+            if (AdlinkEtherCAT_Bus.Close())
+            {
+                APS168_W32.APS168.APS_stop_field_bus(CardID, BusNo);
+                APS168_W32.APS168.APS_close();
+            }
         }
     }
 }

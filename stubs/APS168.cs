@@ -1,6 +1,7 @@
 // Stand-in for the ADLINK APS168 card API, a device that cannot be had here: one simulated card,
 // written from the calls that the AdlinkEtherCAT_* classes make. 0 means success. Its digital
-// outputs are wired back to the inputs of the same module and channel; its axes keep their
+// outputs are wired back to the inputs of the same module and channel, and answer only while the
+// fieldbus runs; its axes keep their
 // parameters, command and feedback counts, and move at once to a target, or at a set speed until
 // stopped.
 using System.Collections.Generic;
@@ -29,6 +30,7 @@ namespace APS168_W64
         private static readonly object Card = new object();
         private static readonly Dictionary<int, AxisState> Axes = new Dictionary<int, AxisState>();
         private static readonly Dictionary<int, int> Outputs = new Dictionary<int, int>();
+        private static bool Running;
 
         private static AxisState Get(int axisId)
         {
@@ -97,30 +99,41 @@ namespace APS168_W64
 
         public static int APS_close()
         {
+            Running = false;
             return 0;
         }
 
         public static int APS_start_field_bus(int boardId, int busNo, int startAxisId)
         {
+            Running = true;
             return 0;
         }
 
         public static int APS_stop_field_bus(int boardId, int busNo)
         {
+            Running = false;
             return 0;
         }
 
         public static int APS_set_field_bus_d_channel_output(int boardId, int busNo, int module, int channel, int value)
         {
             lock (Card)
+            {
+                if (!Running)
+                    return -1;
                 Outputs[module * 100 + channel] = value;
+            }
             return 0;
         }
 
         public static int APS_get_field_bus_d_channel_output(int boardId, int busNo, int module, int channel, ref int value)
         {
             lock (Card)
+            {
+                if (!Running)
+                    return -1;
                 Outputs.TryGetValue(module * 100 + channel, out value);
+            }
             return 0;
         }
 

@@ -244,7 +244,7 @@ namespace JabilSDK
     }
 
     /// <summary>
-    /// Flags that the card drivers share, so that the bus is brought up once per process.
+    /// Flags that the card drivers share, so that the bus is brought up once while it is in use.
     /// </summary>
     public static class SDKPara
     {

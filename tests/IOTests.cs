@@ -33,6 +33,22 @@ namespace YHData.Tests
         }
 
         [Fact]
+        public void DisposingOneInputOrOutputLeavesTheBusToTheOthers()
+        {
+            var output = new YHOutput { Port = "00400" };
+            var spareOutput = new YHOutput { Port = "00401" };
+            output.Initial();
+            spareOutput.Initial();
+            YHInput input = Input("00400"), spareInput = Input("00401");
+
+            spareInput.DisposeObj();
+            spareOutput.DisposeObj();
+            output.On();
+            input.Refresh();
+            Assert.True(input.On());
+        }
+
+        [Fact]
         public void InputReadsItsBitOnRefreshInvertedWhenReversedAndTimesTheState()
         {
             YHInput input = Input("00200"), reversed = Input("00200", reverse: true);
