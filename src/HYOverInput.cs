@@ -182,6 +182,8 @@ namespace YHData
                 }
                 else
                 {
+                    // A container not yet on a form tells this control when it joins one.
+                    if (temp.Parent == null) { temp.ParentChanged -= Input_ParentChanged; temp.ParentChanged += Input_ParentChanged; }
                     temp = temp.Parent;
                 }
             }

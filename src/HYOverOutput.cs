@@ -220,6 +220,8 @@ namespace YHData
 					Module = p.Text;
 					break;
 				}
+				// A container not yet on a form tells this control when it joins one.
+				if (p.Parent == null) { p.ParentChanged -= Output_ParentChanged; p.ParentChanged += Output_ParentChanged; }
 			}
 		}
 

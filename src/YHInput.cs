@@ -272,6 +272,8 @@ namespace YHData
 					Module = p.Text;
 					break;
 				}
+				// A container not yet on a form tells this control when it joins one.
+				if (p.Parent == null) { p.ParentChanged -= Input_ParentChanged; p.ParentChanged += Input_ParentChanged; }
 			}
 		}
 

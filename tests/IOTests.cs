@@ -49,6 +49,23 @@ namespace YHData.Tests
         }
 
         [Fact]
+        public void ControlsInAPanelTakeTheTextOfTheFormThePanelJoinsAsModule()
+        {
+            var input = new YHInput();
+            var output = new YHOutput();
+            var overInput = new HYOverInput();
+            var overOutput = new HYOverOutput();
+            var panel = new Panel();
+            panel.Controls.AddRange(new Control[] { input, output, overInput, overOutput });
+            new Form { Text = "Station" }.Controls.Add(panel);
+
+            Assert.Equal("Station", input.Module);
+            Assert.Equal("Station", output.Module);
+            Assert.Equal("Station", overInput.Module);
+            Assert.Equal("Station", overOutput.Module);
+        }
+
+        [Fact]
         public void InputReadsItsBitOnRefreshInvertedWhenReversedAndTimesTheState()
         {
             YHInput input = Input("00200"), reversed = Input("00200", reverse: true);
