@@ -407,10 +407,11 @@ namespace YHData
 		private void BreakOn()
 		{
 			// Waits 500 ms after servo on before releasing the brake, so torque is present first;
-			// this runs off the UI thread and is not cancelled if a fault comes in during the
-			// wait.
+			// this runs off the UI thread, and a fault that Refresh sees during the wait re-arms
+			// bCheckBrakeOn and keeps the brake on.
 			Thread.Sleep(500);
-			this.Brake.On();
+			if (!this.bCheckBrakeOn)
+				this.Brake.On();
 		}
 		/// <summary>
 		/// Returns the axis current position

@@ -126,6 +126,14 @@ namespace YHData.Tests
 
             motor.ServoOff();
             Assert.Equal(0, Bit(3, 10));
+
+            motor.Refresh();
+            motor.ServoOn();
+            motor.Refresh();
+            motor.ServoOff();
+            motor.Refresh();
+            Thread.Sleep(600);
+            Assert.Equal(0, Bit(3, 10));
         }
 
         [Fact]
