@@ -681,7 +681,7 @@ namespace YHData
             }
 
 
-            APS168_W64.APS168.APS_set_field_bus_trigger_manual(CardID, BusNo, 0, 0);
+            APS168_W64.APS168.APS_set_field_bus_trigger_manual(CardID, BusNo, 0, Channel);
 
 
         }
