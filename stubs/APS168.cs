@@ -1,9 +1,8 @@
 // Stand-in for the ADLINK APS168 card API, a device that cannot be had here: one simulated card,
 // written from the calls that the AdlinkEtherCAT_* classes make. 0 means success. Its digital
 // outputs are wired back to the inputs of the same module and channel, and answer only while the
-// fieldbus runs; its axes keep their
-// parameters, command and feedback counts, and move at once to a target, or at a set speed until
-// stopped.
+// fieldbus runs; its axes keep their parameters, command and feedback counts, and move at once to a
+// target, or at a set speed until stopped.
 using System.Collections.Generic;
 using System.Diagnostics;
 
