@@ -14,9 +14,6 @@ namespace YHData
 	{
 		#region Members	
 		MotorBaseInterface dMotor;		
-		private string mPort;		
-		private MotionCardType mCardType;
-		private Axis mAxisType;	
 		private bool bInitialSuccess = false;
 		private bool bCheckBrakeOn = true;
 		private System.ComponentModel.IContainer components = null;
@@ -386,7 +383,7 @@ namespace YHData
 						if (this.bCheckBrakeOn)
 						{
 							//启用线程
-							new Thread(BreakOn).Start();
+							new Thread(BrakeOn).Start();
 							this.bCheckBrakeOn = false;
 						}
 
@@ -404,7 +401,7 @@ namespace YHData
 		/// <summary>
 		/// 开启线程（延迟0.5s打开刹车附属电机）
 		/// </summary>
-		private void BreakOn()
+		private void BrakeOn()
 		{
 			// Waits 500 ms after servo on before releasing the brake, so torque is present first;
 			// this runs off the UI thread, and a fault that Refresh sees during the wait re-arms
