@@ -50,15 +50,15 @@ namespace YHData
                 {
                     // A non-numeric Port throws here. The catch below turns that into a false
                     // return.
-                    int DIO = Convert.ToInt16(Port.Substring(0, 2));
-                    int AXis = Convert.ToInt16(Port.Substring(2, 1));
+                    int Module = Convert.ToInt16(Port.Substring(0, 2));
+                    int AxisNo = Convert.ToInt16(Port.Substring(2, 1));
                     // Each module holds four axes, so the axis digit must be 0 to 3. The digits 4
                     // to 9 are rejected.
-                    if (AXis < 4)
+                    if (AxisNo < 4)
                     {
                         // AxisID is set here, before any parameter write. Every later call on this
                         // object depends on it, even if Initial returns false.
-                        AxisID = (1500 + DIO * 4) + AXis;
+                        AxisID = (1500 + Module * 4) + AxisNo;
                         // Failures are OR-ed together so that every parameter is still written. A
                         // single bad write makes Initial return false.
                         bool bError = false;
@@ -212,8 +212,7 @@ namespace YHData
         /// </summary>
         public override void SetGearRatio(double mGearRatio)
         {
-            double tmpSpd = WorkSpeed;
-            tmpSpd *= GearRatio;
+            double tmpSpd = WorkSpeed * GearRatio;
             GearRatio = mGearRatio;
             SetSpeed(tmpSpd / GearRatio);
         }
@@ -484,10 +483,9 @@ namespace YHData
                     iHomeTask++;
                     break;
                 case 2:
-                    bool bError2 = false;
                     // Waits until the sensor is hit. It then stops and zeroes both positions so
                     // that the back-off in step 3 is relative to that point.
-                    bError2 = UseHomeSensor && IOState.ORG;
+                    bool bError2 = UseHomeSensor && IOState.ORG;
                     bError2 |= !UseHomeSensor && (!HomeDir && IOState.PEL || HomeDir && IOState.MEL);
                     if (bError2)
                     {
@@ -510,8 +508,7 @@ namespace YHData
 
                     // If the sensor is still active after the back-off, the axis is re-zeroed and
                     // backs off another millimetre. It repeats until the sensor clears.
-                    bool bError4 = false;
-                    bError4 = UseHomeSensor && IOState.ORG;
+                    bool bError4 = UseHomeSensor && IOState.ORG;
                     bError4 |= !UseHomeSensor && (!HomeDir && IOState.PEL || HomeDir && IOState.MEL);
                     if (bError4)
                     {
@@ -765,7 +762,7 @@ namespace YHData
         {
             int Pos = 0;
             APS168_W64.APS168.APS_get_command(AxisID, ref Pos);
-            double mPos = ((double)Pos / 1000) * (double)GearRatio;
+            double mPos = ((double)Pos / 1000) * GearRatio;
             return InvertComPos ? -mPos : mPos;
         }
 
@@ -776,7 +773,7 @@ namespace YHData
         {
             int EncPos = 0;
             APS168_W64.APS168.APS_get_position(AxisID, ref EncPos);
-            return ((double)EncPos / 1000) * (double)EncGearRatio;
+            return ((double)EncPos / 1000) * EncGearRatio;
         }
 
         public override double GetWorkSpeed()
@@ -873,13 +870,8 @@ namespace YHData
         {
             byte[] bytesARY = BitConverter.GetBytes(MotionSts);
             BitArray NumBits = new BitArray(bytesARY);
-            bool[] T = new bool[32];
-            for (int i = 0; i < NumBits.Length; i++)
-            {
-                T[i] = NumBits[i];
-            }
-            MState.HMV = T[6];
-            MState.SMV = T[7];
+            MState.HMV = NumBits[6];
+            MState.SMV = NumBits[7];
         }
         /// <summary>
         /// This is the mapping from the card's motion I/O status bits to the axis flags.
@@ -888,19 +880,14 @@ namespace YHData
         {
             byte[] bytesARY = BitConverter.GetBytes(IoState);
             BitArray NumBits = new BitArray(bytesARY);
-            bool[] T = new bool[32];
-            for (int i = 0; i < NumBits.Length; i++)
-            {
-                T[i] = NumBits[i];
-            }
-            IOState.ALM = T[0];
-            IOState.PEL = T[1];
-            IOState.MEL = T[2];
-            IOState.ORG = T[3];
-            IOState.EMG = T[4];
-            IOState.SVON = T[7];
-            IOState.SLP = T[11];
-            IOState.SLN = T[12];
+            IOState.ALM = NumBits[0];
+            IOState.PEL = NumBits[1];
+            IOState.MEL = NumBits[2];
+            IOState.ORG = NumBits[3];
+            IOState.EMG = NumBits[4];
+            IOState.SVON = NumBits[7];
+            IOState.SLP = NumBits[11];
+            IOState.SLN = NumBits[12];
 
 
 
