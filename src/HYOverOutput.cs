@@ -42,7 +42,7 @@ namespace YHData
 			// In simulation the click only flips the cached state; on hardware it does nothing
 			// until Initial has succeeded.
 			if (Simulation)
-				bNewState = (bOldState) ? false : true;
+				bNewState = !bOldState;
 			else if (bInitialSuccess)
 			{
 				// Toggling goes by the last refreshed state, so a click before the next Refresh

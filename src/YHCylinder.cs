@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using JabilSDK;
 using System.ComponentModel;
-using System.Collections.Generic;
 
 namespace YHData
 {

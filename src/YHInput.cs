@@ -2,7 +2,6 @@ using JabilSDK;
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using YHData.Properties;
 

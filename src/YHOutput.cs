@@ -86,7 +86,7 @@ namespace YHData
             {
                 // The hardware object is created before Initial is tried, so DisposeObj can reach
                 // it even when initialization throws.
-                dOutput = (new YHData.AdlinkEtherCAT_Output());
+                dOutput = new AdlinkEtherCAT_Output();
 
                 try
                 {
